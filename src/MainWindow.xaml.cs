@@ -41,8 +41,8 @@ namespace UDPBroadcaster
                     if (ip.Address.AddressFamily == AddressFamily.InterNetwork)
                     {
                         // The mask is taken from whichever interface owns the chosen address; if
-                        // none does, localSubnetMask stays null.
-                        if (localIP.Equals(ip.Address))
+                        // none does, or there is no IPv4 address, localSubnetMask stays null.
+                        if (ip.Address.Equals(localIP))
                         {
                             localSubnetMask = ip.IPv4Mask;
                         }
@@ -51,26 +51,31 @@ namespace UDPBroadcaster
             }
 
             //Calculates the broadcast address based on local IP address and subnet mask.
-            IPAddress subnetMask = new IPAddress(localSubnetMask.Address); //Grab local subnet. 
-            Byte[] maskAddress = subnetMask.GetAddressBytes();
-            Byte[] subMask = new Byte[4];
-
-            for (int i = 0; i < maskAddress.Length; i++)
+            if (localSubnetMask != null)
             {
-                subMask[i] = (byte)~maskAddress[i];
-            }
+                IPAddress subnetMask = new IPAddress(localSubnetMask.Address); //Grab local subnet. 
+                Byte[] maskAddress = subnetMask.GetAddressBytes();
+                Byte[] subMask = new Byte[4];
 
-            Byte[] myadd = localIP.GetAddressBytes();
-            Byte[] broad = new Byte[4];
+                for (int i = 0; i < maskAddress.Length; i++)
+                {
+                    subMask[i] = (byte)~maskAddress[i];
+                }
 
-            for (int i = 0; i < myadd.Length; i++)
-            {
-                broad[i] = (byte)(subMask[i] | myadd[i]);
+                Byte[] myadd = localIP.GetAddressBytes();
+                Byte[] broad = new Byte[4];
+
+                for (int i = 0; i < myadd.Length; i++)
+                {
+                    broad[i] = (byte)(subMask[i] | myadd[i]);
+                }
+
+                broadcastAddress = new IPAddress(broad);
             }
-            
-            broadcastAddress = new IPAddress(broad);
-            // The addresses are worked out before the window is built.
+            // The addresses are worked out before the window is built; without a broadcast address
+            // there is nothing to send to.
             InitializeComponent();
+            button.IsEnabled = broadcastAddress != null;
         }
 
         /*
