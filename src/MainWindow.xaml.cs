@@ -84,22 +84,23 @@ namespace UDPBroadcaster
          */
         private void button_Click(object sender, RoutedEventArgs e)
         {
-            Socket sock = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-            
-            //Grab local host IP Address as string and encode to ASCII to send broadcast over UDP.
-            String sendpacket = "UDPListener: " + localIP.ToString();
-            // The text holds only letters, digits, dots and a colon, so ASCII encodes it without
-            // loss.
-            Byte[] broadcast = Encoding.ASCII.GetBytes(sendpacket);
-
-            //Takes the broadcast address and sets up an endpoint to broadcast to.
-            IPEndPoint endpoint = new IPEndPoint(broadcastAddress, 11000);
-            // UDP gives no delivery guarantee, so the packet is repeated 100 times, 10 ms apart.
-            // This runs on the UI thread, so the window stalls for about a second.
-            for(int i = 0; i < 100; i++)
+            using (Socket sock = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
             {
-                sock.SendTo(broadcast, endpoint);
-                Thread.Sleep(10);
+                //Grab local host IP Address as string and encode to ASCII to send broadcast over UDP.
+                String sendpacket = "UDPListener: " + localIP.ToString();
+                // The text holds only letters, digits, dots and a colon, so ASCII encodes it without
+                // loss.
+                Byte[] broadcast = Encoding.ASCII.GetBytes(sendpacket);
+
+                //Takes the broadcast address and sets up an endpoint to broadcast to.
+                IPEndPoint endpoint = new IPEndPoint(broadcastAddress, 11000);
+                // UDP gives no delivery guarantee, so the packet is repeated 100 times, 10 ms apart.
+                // This runs on the UI thread, so the window stalls for about a second.
+                for(int i = 0; i < 100; i++)
+                {
+                    sock.SendTo(broadcast, endpoint);
+                    Thread.Sleep(10);
+                }
             }
 
             listView.Items.Add("Local Host IP Address Broadcast on Network: " + localIP.ToString());
