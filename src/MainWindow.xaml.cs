@@ -27,7 +27,7 @@ namespace UDPBroadcaster
             {
                 // Every IPv4 entry overwrites the last, so the final IPv4 address in the DNS list
                 // wins.
-                if (ip.AddressFamily.ToString() == "InterNetwork")
+                if (ip.AddressFamily == AddressFamily.InterNetwork)
                 {
                     localIP = ip;
                 }
