@@ -53,8 +53,7 @@ namespace UDPBroadcaster
             //Calculates the broadcast address based on local IP address and subnet mask.
             if (localSubnetMask != null)
             {
-                IPAddress subnetMask = new IPAddress(localSubnetMask.Address); //Grab local subnet. 
-                Byte[] maskAddress = subnetMask.GetAddressBytes();
+                Byte[] maskAddress = localSubnetMask.GetAddressBytes(); //Grab local subnet.
                 Byte[] subMask = new Byte[4];
 
                 for (int i = 0; i < maskAddress.Length; i++)
